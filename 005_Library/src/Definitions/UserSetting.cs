@@ -1,0 +1,155 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+using System.Drawing.Imaging;
+using System.Xml.Serialization;
+
+namespace Library.Definitions
+{   
+	#region UserSetting.cs
+	/// <summary>
+	/// A per-user setting row; the value is stored as UTF-8 text and Type names the conversion
+	/// GetValue applies.
+	/// </summary>
+	[Table(Name="UserSettings")]
+    public class UserSetting
+    {
+		public UserSetting()
+		{
+			// ID starts as Guid.Empty and is not database generated, so the caller must assign a
+			// real Guid before inserting or rows will collide on the key.
+			this.ID = Guid.Empty;
+		}
+		
+		private EntityRef<User> user = default(EntityRef<User>);
+		
+		[Column(Name="ID", DbType="uniqueidentifier", IsPrimaryKey=true, IsDbGenerated=false, CanBeNull=false), XmlAttribute]
+		public Guid ID { get; set; }
+
+		[Column(Name="UserID", DbType="uniqueidentifier")]
+		public Guid UserID { get; set; }
+
+		[Association(Storage="user", ThisKey="UserID", OtherKey="ID"), XmlIgnore]
+		public User User 
+		{ 
+			get { return this.user.Entity; }
+			set
+			{
+				// Assigning null is ignored, so the association cannot be cleared through this
+				// setter and UserID keeps its old value.
+				if (value == null)
+					return;
+
+				this.user.Entity = value;
+				// Keeps the foreign key column in step with the entity so the row saves with the
+				// right user.
+				this.UserID = value.ID;
+			}
+		}
+
+		[Column(Name="Key", DbType="nvarchar(255)")]
+		public string Key { get; set; }
+
+		[Column(Name="Type", DbType="nvarchar(255)")]
+		public string Type { get; set; }
+
+		/// <summary>
+		/// Only 100 bytes fit, so a long string value will not fit the column.
+		/// </summary>
+		[Column(Name="Value", DbType="varbinary(100)", UpdateCheck=UpdateCheck.Never)]
+		public Binary Value { get; set; }
+
+		public UserSetting SetValue(string str)
+		{
+			this.Value = System.Text.Encoding.UTF8.GetBytes(str);
+			this.Type = "String";
+			return this;
+		}
+
+		public UserSetting SetValue(bool str)
+		{
+			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Type = "Boolean";
+			return this;
+		}
+
+		public UserSetting SetValue(int str)
+		{
+			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Type = "Integer";
+			return this;
+		}
+
+		public UserSetting SetValue(DateTime str)
+		{
+			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Type = "DateTime";
+			return this;
+		}
+
+		public UserSetting SetValue(Guid str)
+		{
+			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Type = "Guid";
+			return this;
+		}
+		
+		/// <summary>
+		/// Dispatches on the runtime type; any type without an overload returns null and leaves
+		/// Value and Type unchanged.
+		/// </summary>
+		public UserSetting SetValue(object obj)
+		{
+			if( obj is int) {
+				return SetValue((int)obj);
+			}
+			
+			if( obj is string) {
+				return SetValue((string)obj);
+			}
+			if(obj is bool) {
+				return SetValue((bool)obj);
+			}
+			if(obj is DateTime) {
+				return SetValue((DateTime)obj);
+			}
+			if(obj is Guid) {
+				return SetValue((Guid)obj);
+			}
+			return null;
+		}
+		
+		/// <summary>
+		/// An unknown or null Type leaves obj null, so a value type T then throws on the cast.
+		/// DateTime is parsed with the current culture, so a value written under another culture
+		/// may not read back.
+		/// </summary>
+		public T GetValue<T>()
+        {
+			object obj = null;
+			
+            switch(this.Type) {
+            	case "Boolean":
+            		obj = Convert.ToBoolean(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+            	break;
+            	case "Integer":
+            		obj = Convert.ToInt32(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+            	break;
+            	case "String":
+            		obj = System.Text.Encoding.UTF8.GetString(this.Value.ToArray());
+            	break;
+            	case "DateTime":
+            		obj = DateTime.Parse(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+            	break;
+            	case "Guid":
+            		obj = new Guid(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+            	break;
+            }
+
+            return (T)obj;
+        }
+	}
+	#endregion
+}
