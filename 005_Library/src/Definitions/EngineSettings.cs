@@ -11,7 +11,7 @@ namespace Library.Definitions
     {
         public EngineSettings()
         {
-            Database = EngineSettingsDatabase.SqlCE;
+            Database = EngineSettingsDatabase.SQLCE;
             ConnectionString = "";
             Password = "<database-password>";
         }

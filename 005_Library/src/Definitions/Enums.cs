@@ -12,7 +12,7 @@ namespace Library.Definitions
     /// </summary>
     public enum EngineSettingsDatabase
     {
-        SqlCE,
-        Sql2005
+        SQLCE,
+        MSSQL
     }
 }

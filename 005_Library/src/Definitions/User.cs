@@ -25,7 +25,7 @@ namespace Library.Definitions
         {
             if (CurrentUserID != Guid.Empty)
             {
-                using (Library.Definitions.Database db = new Library.Definitions.Database())
+                using (Library.Database db = new Library.Database())
                 {
                     foreach (Library.Definitions.UserSetting us in UserSettingsCached.Values)
                     {
@@ -57,7 +57,7 @@ namespace Library.Definitions
         {
             if (CurrentUserID != Guid.Empty)
             {
-                foreach (Library.Definitions.UserSetting us in new Library.Definitions.Database().UserSettings.Where(u => u.UserID == CurrentUserID))
+                foreach (Library.Definitions.UserSetting us in new Library.Database().UserSettings.Where(u => u.UserID == CurrentUserID))
                 {
                     UserSettingsCached.Add(us.Key.ToLower(), us);
                 }

@@ -1,0 +1,13 @@
+using System;
+using System.Windows.Forms;
+
+namespace DatabaseManager
+{
+  public partial class frmPassword : Form
+  {
+    public frmPassword()
+    {
+      InitializeComponent();
+    }
+  }
+}
