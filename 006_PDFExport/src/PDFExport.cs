@@ -8,10 +8,10 @@ using System.Windows.Forms;
 using Library;
 using Library.Definitions;
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.Rendering;
 
 namespace PDF_Export
 {
@@ -81,19 +81,19 @@ namespace PDF_Export
             {
                 SystemSetting s1 = new SystemSetting();
                 s1.Key = "Plugin.PDFExport.TimeInvoice.Enabled";
-                SystemSetting.Insert(s1.SetValue<bool>(true));
+                SystemSetting.Insert(s1.SetValue(true));
 
                 SystemSetting s2 = new SystemSetting();
                 s2.Key = "Plugin.PDFExport.TimeInvoice.Logo.Enabled";
-                SystemSetting.Insert(s2.SetValue<bool>(true));
+                SystemSetting.Insert(s2.SetValue(true));
 
                 SystemSetting s3 = new SystemSetting();
                 s3.Key = "Plugin.PDFExport.TimeInvoice.Table.BorderColor";
-                SystemSetting.Insert(s3.SetValue<System.Drawing.Color>(System.Drawing.Color.Gray));
+                SystemSetting.Insert(s3.SetValue(System.Drawing.Color.Gray));
 
                 SystemSetting s4 = new SystemSetting();
                 s4.Key = "Plugin.PDFExport.TimeInvoice.TableHeader.BackgroundColor";
-                SystemSetting.Insert(s4.SetValue<System.Drawing.Color>(System.Drawing.Color.LightGray));
+                SystemSetting.Insert(s4.SetValue(System.Drawing.Color.LightGray));
 
                 db.SubmitChanges();
             }

@@ -5,9 +5,10 @@ using System.Text;
 using Library;
 using Library.Definitions;
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
 
 namespace PDF_Export
 {
@@ -21,6 +22,14 @@ namespace PDF_Export
         private TranslationContainer translation;
         private TextFrame addressFrame;
         private Table table;
+
+        /// <summary>
+        /// The PDF library reads images through the image source set here once.
+        /// </summary>
+        static TimeInvoice()
+        {
+            ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
+        }
 
         public TimeInvoice(Invoice i)
         {
@@ -60,7 +69,7 @@ namespace PDF_Export
             // loaded from that path. The file is rewritten on each render.
             string path = Engine.Instance.GetSystemSetting("General.Company.Logo").SaveImage(Paths.TempDirectory, "logo");
 
-            Image logo = s.AddImage(path);
+            Image logo = s.AddImage(ImageSource.FromFile(path));
             logo.Height = "5cm";
             logo.Width = "5cm";
             logo.LockAspectRatio = true;
