@@ -198,6 +198,7 @@ namespace System.Data.SqlServerCe
         public override bool NextResult() { return inner.NextResult(); }
         public override bool Read() { return inner.Read(); }
         public override System.Collections.IEnumerator GetEnumerator() { return new DbEnumerator(this); }
+        public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
         public override void Close() { inner.Close(); }
     }
 
