@@ -36,6 +36,8 @@ namespace Tests
 
         static System.Threading.Thread Thread() { return System.Threading.Thread.CurrentThread; }
 
+        public static void Start() { }
+
         public static void WriteSettings()
         {
             Engine.Instance.Settings = new EngineSettings { ConnectionString = "Data Source=" + Path.Combine(Dir, "Tests.sdf") + ";", Password = Password };
