@@ -259,7 +259,16 @@ namespace Tests
         public void HelpLinkSwallowsAMissingBrowser()
         {
             frmMain form = Env.Manager();
-            Env.Call(form, "linkHelp_LinkClicked", null, null);
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Env.Dir);
+            try
+            {
+                Env.Call(form, "linkHelp_LinkClicked", null, null);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
     }
 }
