@@ -25,8 +25,28 @@ namespace Tests
         public static readonly string Dir = Paths.ApplicationDirectory;
         public const string Password = "secret";
 
+        private static Control ui;
+
         static Env()
         {
+            // Windows Forms under Mono hands work posted by a BackgroundWorker to the thread that
+            // first made its synchronization context, so that thread is made here and kept pumping.
+            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
+            Control control = null;
+            System.Threading.Thread thread = new System.Threading.Thread(() =>
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                control = new Control();
+                control.CreateControl();
+                ready.Set();
+                Application.Run();
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            ready.WaitOne();
+            ui = control;
+
             CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en");
             Thread().CurrentCulture = new CultureInfo("en");
             new Engine();
@@ -37,6 +57,24 @@ namespace Tests
         static System.Threading.Thread Thread() { return System.Threading.Thread.CurrentThread; }
 
         public static void Start() { }
+
+        /// <summary>Runs the action on the thread that pumps the posted work.</summary>
+        public static void Ui(Action action)
+        {
+            Exception error = null;
+            ui.Invoke(new MethodInvoker(() =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            }));
+            if (error != null) throw error;
+        }
 
         public static void WriteSettings()
         {

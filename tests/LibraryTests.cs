@@ -219,13 +219,16 @@ namespace Tests
         [Fact]
         public void ProgressFormRunsItsWorkerAndClosesWhenDone()
         {
-            ProgressForm form = new ProgressForm("Progress");
-            form.WorkerArguments = "argument";
-            object argument = null;
-            form.Worker.DoWork += (s, e) => { argument = e.Argument; form.Worker.ReportProgress(50, "Half"); };
-            Env.Dialogs(() => form.ShowDialog());
-            Assert.Equal("argument", argument);
-            Assert.False(form.Visible);
+            Env.Ui(() =>
+            {
+                ProgressForm form = new ProgressForm("Progress");
+                form.WorkerArguments = "argument";
+                object argument = null;
+                form.Worker.DoWork += (s, e) => { argument = e.Argument; form.Worker.ReportProgress(50, "Half"); };
+                form.ShowDialog();
+                Assert.Equal("argument", argument);
+                Assert.False(form.Visible);
+            });
         }
     }
 }

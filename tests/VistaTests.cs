@@ -11,6 +11,11 @@ namespace Tests
 {
     public class VistaTests
     {
+        public VistaTests()
+        {
+            Env.Start();
+        }
+
         private static AeroWizard Wizard(out AeroWizardStep first, out AeroWizardStep second)
         {
             AeroWizard wizard = new AeroWizard();
