@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -18,7 +19,7 @@ namespace Tests
             Env.WriteSettings();
         }
 
-        private static frmMain Open(string password, out System.Collections.Generic.List<string> messages)
+        private static frmMain Open(string password, out List<string> messages)
         {
             frmMain form = new frmMain();
             messages = Env.Dialogs(() => form.Show(), password);
@@ -28,7 +29,7 @@ namespace Tests
         [Fact]
         public void RightPasswordOpensTheMainWindow()
         {
-            System.Collections.Generic.List<string> messages;
+            List<string> messages;
             frmMain form = Open(Env.Password, out messages);
             Assert.True(form.Visible && !form.IsDisposed);
             Assert.Equal("SQLCE", Env.Get<ComboBox>(form, "comboBox1").Text);
@@ -41,7 +42,7 @@ namespace Tests
         [Fact]
         public void WrongPasswordOrCancelClosesTheProgram()
         {
-            System.Collections.Generic.List<string> messages;
+            List<string> messages;
             frmMain wrong = Open("wrong", out messages);
             Assert.Equal(new[] { "Password is incorrect!: Access denied" }, messages);
             Assert.True(wrong.IsDisposed || !wrong.Visible);
@@ -54,7 +55,7 @@ namespace Tests
         [Fact]
         public void TypeComboSetsTheDefaultConnectionStringOfEachType()
         {
-            System.Collections.Generic.List<string> messages;
+            List<string> messages;
             frmMain form = Open(Env.Password, out messages);
             ComboBox type = Env.Get<ComboBox>(form, "comboBox1");
             TextBox connection = Env.Get<TextBox>(form, "inpConnectionString");
@@ -73,7 +74,7 @@ namespace Tests
         [Fact]
         public void SaveAndExitWritesSettingsThatTheNextStartUses()
         {
-            System.Collections.Generic.List<string> messages;
+            List<string> messages;
             frmMain form = Open(Env.Password, out messages);
             Env.Get<TabControl>(form, "tabControl1").SelectedIndex = 1;
             TextBox password = Env.Get<TextBox>(form, "inpDMPassword");

@@ -5,12 +5,14 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DatabaseManager;
 using Library;
 using Library.Definitions;
 using Library.Design;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -31,30 +33,28 @@ namespace Tests
         {
             // Windows Forms under Mono hands work posted by a BackgroundWorker to the thread that
             // first made its synchronization context, so that thread is made here and kept pumping.
-            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
+            ManualResetEvent ready = new ManualResetEvent(false);
             Control control = null;
-            System.Threading.Thread thread = new System.Threading.Thread(() =>
+            Thread thread = new Thread(() =>
             {
-                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 control = new Control();
                 control.CreateControl();
                 ready.Set();
                 Application.Run();
             });
             thread.IsBackground = true;
-            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.WaitOne();
             ui = control;
 
             CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en");
-            Thread().CurrentCulture = new CultureInfo("en");
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en");
             new Engine();
             WriteSettings();
             Engine.Instance.InitializeSettings();
         }
-
-        static System.Threading.Thread Thread() { return System.Threading.Thread.CurrentThread; }
 
         public static void Start() { }
 
