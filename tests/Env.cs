@@ -78,7 +78,7 @@ namespace Tests
 
         public static void WriteSettings()
         {
-            Engine.Instance.Settings = new EngineSettings { ConnectionString = "Data Source=" + Path.Combine(Dir, "Tests.sdf") + ";", Password = Password };
+            Engine.Instance.Settings = new EngineSettings { ConnectionString = Connection("Tests"), Password = Password };
             Engine.Instance.SaveSettings();
         }
 
