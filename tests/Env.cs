@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -27,27 +28,26 @@ namespace Tests
         public static readonly string Dir = Paths.ApplicationDirectory;
         public const string Password = "secret";
 
-        private static Control ui;
+        private static readonly BlockingCollection<Action> uiWork = new BlockingCollection<Action>();
 
         static Env()
         {
             // Windows Forms under Mono hands work posted by a BackgroundWorker to the thread that
-            // first made its synchronization context, so that thread is made here and kept pumping.
+            // first made its synchronization context, so that thread is made here. It runs only
+            // what Ui hands it, while the caller waits: two threads that pump X11 at once crash Mono.
             ManualResetEvent ready = new ManualResetEvent(false);
-            Control control = null;
             Thread thread = new Thread(() =>
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                control = new Control();
-                control.CreateControl();
+                new Control().CreateControl();
                 ready.Set();
-                Application.Run();
+                foreach (Action work in uiWork.GetConsumingEnumerable())
+                    work();
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.WaitOne();
-            ui = control;
 
             CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en");
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en");
@@ -58,11 +58,12 @@ namespace Tests
 
         public static void Start() { }
 
-        /// <summary>Runs the action on the thread that pumps the posted work.</summary>
+        /// <summary>Runs the action on the thread that gets the posted work, and waits for it.</summary>
         public static void Ui(Action action)
         {
             Exception error = null;
-            ui.Invoke(new MethodInvoker(() =>
+            ManualResetEvent done = new ManualResetEvent(false);
+            uiWork.Add(() =>
             {
                 try
                 {
@@ -72,7 +73,12 @@ namespace Tests
                 {
                     error = e;
                 }
-            }));
+                finally
+                {
+                    done.Set();
+                }
+            });
+            done.WaitOne();
             if (error != null) throw error;
         }
 
