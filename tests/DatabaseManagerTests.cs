@@ -254,6 +254,20 @@ namespace Tests
                 Assert.Equal(90m, invoice.Amount);
                 Assert.Equal(90m, invoice.InvoiceTimes.Single().Time.GetPayment());
             }
+
+            // A folder without backups, or with one table's backup missing, leaves the data as it was.
+            string partial = Path.Combine(Env.Dir, "PartialBackup");
+            Directory.CreateDirectory(partial);
+            foreach (string file in Directory.GetFiles(folder).Where(f => !f.EndsWith("Times.backup")))
+                File.Copy(file, Path.Combine(partial, Path.GetFileName(file)), true);
+            foreach (string source in new[] { Path.Combine(Env.Dir, "EmptyBackup"), partial })
+            {
+                Directory.CreateDirectory(source);
+                import = new DoWorkEventArgs(source);
+                Assert.StartsWith("Error while importing backup: Error while Importing: ", Env.Dialogs(() => Env.Call(form, "DoImport", null, import)).Single());
+                Assert.False((bool)import.Result);
+                Assert.Equal(before, Data.Counts());
+            }
         }
 
         [Fact]

@@ -349,6 +349,9 @@ namespace DatabaseManager
       {
         using(Database database = new Database(Engine.Instance.Settings))
         {
+          // Cleanup and imports share one transaction, so a failed import leaves the data as it was.
+          database.Connection.Open();
+          database.Transaction = database.Connection.BeginTransaction();
           proForm.Worker.ReportProgress(0, "[Cleanup] Database cleanup");
           database.Customers.DeleteAllOnSubmit(database.Customers);
           database.Invoices.DeleteAllOnSubmit(database.Invoices);
@@ -371,7 +374,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Rights\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Rights\n\n" + _err.Message, _err);
           }
 
           try
@@ -382,7 +385,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Customers\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Customers\n\n" + _err.Message, _err);
           }
 
           try
@@ -393,7 +396,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Users\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Users\n\n" + _err.Message, _err);
           }
 
           try
@@ -404,7 +407,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Projects\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Projects\n\n" + _err.Message, _err);
           }
 
           try
@@ -415,7 +418,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Invoices\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Invoices\n\n" + _err.Message, _err);
           }
 
           try
@@ -426,7 +429,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Invoice Times\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Invoice Times\n\n" + _err.Message, _err);
           }
 
           try
@@ -437,7 +440,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Tasks\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Tasks\n\n" + _err.Message, _err);
           }
 
           try
@@ -448,7 +451,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: Times\n\n" + _err.Message);
+            throw new Exception("Error while Importing: Times\n\n" + _err.Message, _err);
           }
 
           try
@@ -459,7 +462,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: User in Projects\n\n" + _err.Message);
+            throw new Exception("Error while Importing: User in Projects\n\n" + _err.Message, _err);
           }
           try
           {
@@ -469,7 +472,7 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: User Rights\n\n" + _err.Message);
+            throw new Exception("Error while Importing: User Rights\n\n" + _err.Message, _err);
           }
           try
           {
@@ -479,8 +482,9 @@ namespace DatabaseManager
           }
           catch(Exception _err)
           {
-            MessageBox.Show("Error while Importing: System Settings\n\n" + _err.Message);
+            throw new Exception("Error while Importing: System Settings\n\n" + _err.Message, _err);
           }
+          database.Transaction.Commit();
         }
 
         e.Result = true;
@@ -488,7 +492,7 @@ namespace DatabaseManager
       catch(Exception err)
       {
         Console.WriteLine(err.ToString());
-        MessageBox.Show(err.Message, "Error while creating backup");
+        MessageBox.Show(err.Message, "Error while importing backup");
         e.Result = false;
       }
     }
