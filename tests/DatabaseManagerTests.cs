@@ -212,6 +212,7 @@ namespace Tests
             using (Database db = new Database())
             {
                 Assert.Equal(HashHelper.GetSHA1Hash("Admin"), db.Users.Single(u => u.Username == "Admin").Password);
+                Assert.NotEqual(HashHelper.GetSHA1Hash("Passwort ä"), HashHelper.GetSHA1Hash("Passwort ö"));
                 db.Delete(db.Users.Single(u => u.Username == "Admin"));
                 db.SubmitChanges();
             }

@@ -110,6 +110,15 @@ namespace Tests
             User.Current = admin;
             Assert.Equal(6, User.GetUserSetting<int>("Main.Columns"));
             Assert.Equal("x", User.GetUserSetting("Main.Other", "x"));
+            Assert.Equal(0, User.GetUserSetting<int>("Main.Missing"));
+            Assert.Throws<NotSupportedException>(() => User.SetUserSetting("Main.Ratio", 1.5));
+            Assert.False(User.HasUserSetting("Main.Ratio"));
+            User.Current = null;
+
+            // A setting cached while nobody is logged in gives way to the user's stored one.
+            User.SetUserSetting("Main.Columns", 7);
+            User.Current = admin;
+            Assert.Equal(6, User.GetUserSetting<int>("Main.Columns"));
             User.Current = null;
         }
 
@@ -176,6 +185,10 @@ namespace Tests
             Assert.Equal("Datei", manager.GetString("Main.Menu", "File"));
             Assert.Equal("Only English", manager.GetString("main.menu.only"));
             Assert.Equal("{Main.Menu.Missing}", manager.GetString("Main.Menu.Missing"));
+            Assert.True(manager.Add("Main.Menu.New", "Neu"));
+            manager.Update("Main.Menu.Close", "Schließen");
+            Assert.Equal("Neu", manager.GetString("Main.Menu.New"));
+            Assert.True(manager.Exists("Main.Menu.Close"));
 
             ToolStripMenuItem item = new ToolStripMenuItem("File");
             TranslationContainer container = new TranslationContainer("Main.Menu");

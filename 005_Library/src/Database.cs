@@ -562,8 +562,9 @@ namespace Library
                 case "Customer": // Customer
                     Customer customer = obj as Customer;
                     // Deletes a customer's projects and everything below them first, so no project
-                    // is left pointing to a missing customer.
-                    foreach (Project pro in Projects.Where(pr => pr.CustomerID == customer.ID))
+                    // is left pointing to a missing customer. The projects are read in full first,
+                    // so no reader stays open while each project's rows are queried.
+                    foreach (Project pro in Projects.Where(pr => pr.CustomerID == customer.ID).ToList())
                     {
                         Delete<Project>(pro);
                     }

@@ -143,14 +143,13 @@ namespace Library
             XmlDocument doc = new XmlDocument();
             // No resolver, so the XML file cannot pull in external entities or DTDs.
             doc.XmlResolver = null;
-            FileStream fs = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read);
-            doc.Load(fs);
-            // Starts with an empty namespace, so the root element's name is not put in front of
-            // the keys.
-            ReadChilds(doc.DocumentElement, "", dic);
-
-            // The stream is not closed if Load or ReadChilds throws.
-            fs.Close();
+            using (FileStream fs = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                doc.Load(fs);
+                // Starts with an empty namespace, so the root element's name is not put in front
+                // of the keys.
+                ReadChilds(doc.DocumentElement, "", dic);
+            }
             Console.WriteLine("Add Translationfile: " + file);
         }
 
@@ -196,8 +195,9 @@ namespace Library
         public bool Add(string key, string value)
         {
             // Writes only to the active table. A later SetCultureInfo clears these entries.
-            if (dic.ContainsKey(key)) return false;
-            dic.Add(key, value);
+            // Keys are stored in lower case, as ReadChilds stores them.
+            if (dic.ContainsKey(key.ToLower())) return false;
+            dic.Add(key.ToLower(), value);
             return true;
         }
 
@@ -208,12 +208,12 @@ namespace Library
         /// <param name="value">Übersetzung</param>
         public void Update(string key, string value)
         {
-            if (!dic.ContainsKey(key))
+            if (!dic.ContainsKey(key.ToLower()))
             {
-                dic.Add(key, value);
+                dic.Add(key.ToLower(), value);
                 return;
             }
-            dic[key] = value;
+            dic[key.ToLower()] = value;
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Library
         /// <returns>Gibt true zurück falls die Übersetzung vorhanden ist</returns>
         public bool Exists(string Key)
         {
-            return dic.ContainsKey(Key);
+            return dic.ContainsKey(Key.ToLower());
         }
 
         /// <summary>
@@ -233,8 +233,8 @@ namespace Library
         /// <returns>Die Übersetzung</returns>
         public string GetString(string namespacekey)
         {
-            // Keys are stored in lower case by ReadChilds, so the lookup lowercases them too. Keys
-            // added through Add or Update with capitals are never found here.
+            // Keys are stored in lower case by ReadChilds, Add and Update, so the lookup lowercases
+            // them too.
             if (dic.ContainsKey(namespacekey.ToLower()))
                 return dic[namespacekey.ToLower()].Replace("\\n", Environment.NewLine);
             else if (dicDefault.ContainsKey(namespacekey.ToLower()))

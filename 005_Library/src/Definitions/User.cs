@@ -59,7 +59,8 @@ namespace Library.Definitions
             {
                 foreach (Library.Definitions.UserSetting us in new Library.Database().UserSettings.Where(u => u.UserID == CurrentUserID))
                 {
-                    UserSettingsCached.Add(us.Key.ToLower(), us);
+                    // A setting cached while nobody was logged in gives way to the stored one.
+                    UserSettingsCached[us.Key.ToLower()] = us;
                 }
             }
 
@@ -236,7 +237,7 @@ namespace Library.Definitions
                 Library.Definitions.UserSetting us = UserSettingsCached[key.ToLower()];
                 o = us.GetValue<T>();
             }
-            return (T)o;
+            return o == null ? default(T) : (T)o;
         }
 
         public static T GetUserSetting<T>(string key, T defaultValue)

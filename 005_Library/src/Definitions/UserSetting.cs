@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
+using System.Globalization;
 using System.Drawing.Imaging;
 using System.Xml.Serialization;
 
@@ -55,10 +56,7 @@ namespace Library.Definitions
 		[Column(Name="Type", DbType="nvarchar(255)")]
 		public string Type { get; set; }
 
-		/// <summary>
-		/// Only 100 bytes fit, so a long string value will not fit the column.
-		/// </summary>
-		[Column(Name="Value", DbType="varbinary(100)", UpdateCheck=UpdateCheck.Never)]
+		[Column(Name="Value", DbType="image", UpdateCheck=UpdateCheck.Never)]
 		public Binary Value { get; set; }
 
 		public UserSetting SetValue(string str)
@@ -84,7 +82,7 @@ namespace Library.Definitions
 
 		public UserSetting SetValue(DateTime str)
 		{
-			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString("o", CultureInfo.InvariantCulture));
 			this.Type = "DateTime";
 			return this;
 		}
@@ -97,8 +95,8 @@ namespace Library.Definitions
 		}
 		
 		/// <summary>
-		/// Dispatches on the runtime type; any type without an overload returns null and leaves
-		/// Value and Type unchanged.
+		/// Dispatches on the runtime type; a null value returns null and leaves Value and Type
+		/// unchanged, any other type without an overload is refused.
 		/// </summary>
 		public UserSetting SetValue(object obj)
 		{
@@ -118,13 +116,14 @@ namespace Library.Definitions
 			if(obj is Guid) {
 				return SetValue((Guid)obj);
 			}
+			if(obj != null)
+				throw new NotSupportedException("A user setting cannot hold a value of type " + obj.GetType().Name + ".");
 			return null;
 		}
 		
 		/// <summary>
 		/// An unknown or null Type leaves obj null, so a value type T then throws on the cast.
-		/// DateTime is parsed with the current culture, so a value written under another culture
-		/// may not read back.
+		/// DateTime is written and parsed in the round-trip format, whatever the culture.
 		/// </summary>
 		public T GetValue<T>()
         {
@@ -141,7 +140,7 @@ namespace Library.Definitions
             		obj = System.Text.Encoding.UTF8.GetString(this.Value.ToArray());
             	break;
             	case "DateTime":
-            		obj = DateTime.Parse(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+            		obj = DateTime.Parse(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             	break;
             	case "Guid":
             		obj = new Guid(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));

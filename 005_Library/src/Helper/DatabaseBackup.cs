@@ -18,17 +18,17 @@ namespace Library.Helper
         public static T ImportTable<T>(string path)
         {
             XmlSerializer s = new XmlSerializer(typeof(T));
-            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            XmlTextReader reader = new XmlTextReader(fs);
-            reader.XmlResolver = null;
-            // DTDs are refused and no resolver is used, so an imported backup cannot pull in
-            // external entities.
-            reader.DtdProcessing = DtdProcessing.Prohibit;
-            reader.WhitespaceHandling = WhitespaceHandling.Significant;
-            reader.Normalization = true;
-            T result = (T)s.Deserialize(reader);
-            fs.Close();
-            return result;
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+            using (XmlTextReader reader = new XmlTextReader(fs))
+            {
+                reader.XmlResolver = null;
+                // DTDs are refused and no resolver is used, so an imported backup cannot pull in
+                // external entities.
+                reader.DtdProcessing = DtdProcessing.Prohibit;
+                reader.WhitespaceHandling = WhitespaceHandling.Significant;
+                reader.Normalization = true;
+                return (T)s.Deserialize(reader);
+            }
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Library.Helper
             string ASCIIPass = string.Empty;
             string tmpHash = string.Empty;
           
-            HashPass = Encoding.ASCII.GetBytes(strString);
+            HashPass = Encoding.UTF8.GetBytes(strString);
             foreach (byte chr in SHA1.ComputeHash(HashPass))
             {
                 tmpHash = Convert.ToString(chr, 16);
