@@ -19,6 +19,10 @@ namespace Tests
 
     public class InterfacePlugin : ITestPlugin { }
 
+    public abstract class AbstractPlugin : ITestPlugin { }
+
+    public interface IDerivedTestPlugin : ITestPlugin { }
+
     public class ComponentLibraryTests
     {
         [Fact]
@@ -29,6 +33,12 @@ namespace Tests
             string encrypted = RSA.EncryptString(text, keys[1]);
             Assert.Equal(4 * 172, encrypted.Length);
             Assert.Equal(text, RSA.DecryptString(encrypted, keys[0]));
+
+            // A 2048 bit key, the default of newer runtimes, gives blocks of 344 characters.
+            System.Security.Cryptography.RSACryptoServiceProvider large = new System.Security.Cryptography.RSACryptoServiceProvider(2048);
+            encrypted = RSA.EncryptString(text, large.ToXmlString(false));
+            Assert.Equal(2 * 344, encrypted.Length);
+            Assert.Equal(text, RSA.DecryptString(encrypted, large.ToXmlString(true)));
         }
 
         [Fact]
@@ -111,6 +121,19 @@ namespace Tests
 
             PluginManager<ITestPlugin> byInterface = new PluginManager<ITestPlugin>();
             Assert.IsType<InterfacePlugin>(byInterface.LoadPlugins(typeof(InterfacePlugin).Assembly).Single());
+
+            // A native DLL beside the libraries is passed over while a dependency is looked for.
+            string native = Path.Combine(Env.Dir, "Native");
+            Directory.CreateDirectory(native);
+            File.WriteAllBytes(Path.Combine(native, "native.dll"), new byte[] { 0x4D, 0x5A, 0, 0 });
+            try
+            {
+                Assert.Throws<FileNotFoundException>(() => System.Reflection.Assembly.Load("No.Such.Dependency"));
+            }
+            finally
+            {
+                Directory.Delete(native, true);
+            }
         }
 
         [Fact]

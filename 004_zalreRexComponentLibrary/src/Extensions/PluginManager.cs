@@ -47,8 +47,14 @@ namespace zalreRex.ComponentLibrary.Extensions {
 
         private Assembly GetAssembly(DirectoryInfo dir, string name) {
             foreach (FileInfo file in dir.GetFiles("*.dll")) {
-                // Every DLL scanned is loaded into the domain, even those that do not match.
-                Assembly ass = Assembly.LoadFile(file.FullName);
+                // Every DLL scanned is loaded into the domain, even those that do not match; a
+                // native DLL is passed over.
+                Assembly ass;
+                try {
+                    ass = Assembly.LoadFile(file.FullName);
+                } catch (BadImageFormatException) {
+                    continue;
+                }
                 if (ass.FullName == name) return ass;
             }
             foreach (DirectoryInfo SubDir in dir.GetDirectories()) {
@@ -166,6 +172,8 @@ namespace zalreRex.ComponentLibrary.Extensions {
             List<TPlugin> plugins = new List<TPlugin>();
             foreach (Type type in dll.GetTypes()) {
                 if (Out != null) Out.WriteLine("[PluginManager] Type: " + type.FullName);
+                // Abstract classes and interfaces cannot be created.
+                if (type.IsAbstract) continue;
 
                 // Only an exact interface match counts; a type implementing TPlugin through a
                 // derived interface is still found, since GetInterfaces lists inherited ones.

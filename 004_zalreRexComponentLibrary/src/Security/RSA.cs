@@ -28,15 +28,17 @@ namespace zalreRex.ComponentLibrary.Security {
             RSACryptoServiceProvider rsaSimple = new RSACryptoServiceProvider(dwKeySize);
 
             rsaSimple.FromXmlString(xmlPublicKey);
+            // The block size follows the size of the key handed in.
+            dwKeySize = rsaSimple.KeySize;
 
             // A 1024 bit key gives 128 bytes per RSA block.
             int keySize = dwKeySize / 8;
 
             // UTF-32 uses 4 bytes per character, so a 43 character string gives 172 bytes, split
-            // into blocks of 86 and 86.
+            // into blocks of 86 and 86 with a 1024 bit key.
             byte[] bytes = Encoding.UTF32.GetBytes(inputString);
 
-            // OAEP padding with SHA-1 takes 42 bytes, leaving 86 plaintext bytes per block.
+            // OAEP padding with SHA-1 takes 42 bytes, leaving 86 plaintext bytes per 1024 bit block.
             int maxLength = keySize - 42;
             int dataLength = bytes.Length;
             int iterations = dataLength / maxLength;
@@ -55,8 +57,8 @@ namespace zalreRex.ComponentLibrary.Security {
                 // Reversing the ciphertext bytes must be mirrored by the reversal in
                 // DecryptString.
                 Array.Reverse(encryptedBytes);
-                // Each 128 byte block becomes 172 Base64 characters, and the blocks are
-                // concatenated without separators.
+                // Each 128 byte block of a 1024 bit key becomes 172 Base64 characters, and the
+                // blocks are concatenated without separators.
                 stringBuilder.Append(Convert.ToBase64String(encryptedBytes));
             }
 
@@ -69,13 +71,13 @@ namespace zalreRex.ComponentLibrary.Security {
             RSACryptoServiceProvider rsaSimple = new RSACryptoServiceProvider(dwKeySize);
 
             rsaSimple.FromXmlString(xmlPrivateKey);
+            dwKeySize = rsaSimple.KeySize;
 
-            // 128 bytes is not divisible by 3, so the block size is 42 * 4 + 4 = 172 characters,
-            // matching one encrypted block.
+            // For a 1024 bit key, 128 bytes is not divisible by 3, so the block size is
+            // 42 * 4 + 4 = 172 characters, matching one encrypted block.
             int base64BlockSize = ((dwKeySize / 8) % 3 != 0) ? (((dwKeySize / 8) / 3) * 4) + 4 : ((dwKeySize / 8) / 3) * 4;
 
-            // Integer division drops any trailing characters that do not fill a whole 172
-            // character block.
+            // Integer division drops any trailing characters that do not fill a whole block.
             int iterations = inputString.Length / base64BlockSize;
 
             ArrayList arrayList = new ArrayList();
