@@ -61,8 +61,8 @@ namespace TorroFen.Forms.Vista {
             //A paint message coming? Handle it!
             if (m.Msg == 0x000F) {
                 //Redraw
-                Graphics gr = this.CreateGraphics();
-                PaintCueBanner(gr);
+                using (Graphics gr = this.CreateGraphics())
+                    PaintCueBanner(gr);
             }
         }
 
@@ -75,13 +75,16 @@ namespace TorroFen.Forms.Vista {
             // client area gives 2,2,96,16.
             RectangleF bannerRect = new Rectangle(2, 2, this.ClientSize.Width - 4, this.ClientSize.Height - 4);
 
-            StringFormat sf = new StringFormat();
-            sf.LineAlignment = StringAlignment.Center;
+            using (StringFormat sf = new StringFormat())
+            using (SolidBrush back = new SolidBrush(this.BackColor))
+            using (SolidBrush fore = new SolidBrush(this.BannerForeColor)) {
+                sf.LineAlignment = StringAlignment.Center;
 
-            // Filling with BackColor first erases what was drawn before, so hints do not stack on
-            // top of each other.
-            gr.FillRectangle(new SolidBrush(this.BackColor), bannerRect);
-            gr.DrawString(this.BannerText, this.BannerFont, new SolidBrush(this.BannerForeColor), bannerRect, sf);
+                // Filling with BackColor first erases what was drawn before, so hints do not stack
+                // on top of each other.
+                gr.FillRectangle(back, bannerRect);
+                gr.DrawString(this.BannerText, this.BannerFont, fore, bannerRect, sf);
+            }
         }
 
         /// <summary>

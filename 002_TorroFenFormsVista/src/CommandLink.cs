@@ -184,6 +184,7 @@ namespace TorroFen.Forms.Vista
 				bBack = new SolidBrush(BackColor);
 			}
 			e.Graphics.FillRectangle(bBack, ClientRectangle);
+			bBack.Dispose();
 			if (pLine != null)
 			{
 				pLine.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
@@ -197,6 +198,7 @@ namespace TorroFen.Forms.Vista
 				e.Graphics.DrawLine(pLine, r.X + 2, r.Y + r.Height, r.X, r.Y + r.Height - 2);
 				e.Graphics.DrawLine(pLine, r.X, r.Y +r.Height - 2, r.X, r.Y + 2);
 				e.Graphics.DrawLine(pLine, r.X, r.Y + 2, r.X + 2, r.Y);
+				pLine.Dispose();
 			}
 
 			Image img = null;
@@ -223,13 +225,18 @@ namespace TorroFen.Forms.Vista
 			else
 				c = Color.FromArgb(7, 74, 229);
 
-			e.Graphics.DrawString(Text, new Font(Font.FontFamily, 12f), new SolidBrush(c), 27, 10);
-			RectangleF rNote = new RectangleF();
-			rNote.X = 33;
-			rNote.Y = 36;
-			rNote.Width = r.Width - rNote.X - 5;
-			rNote.Height = r.Height - rNote.Y - 5;
-			e.Graphics.DrawString(Note, new Font(Font.FontFamily, 9f), new SolidBrush(c), rNote);
+			using (Font fText = new Font(Font.FontFamily, 12f))
+			using (Font fNote = new Font(Font.FontFamily, 9f))
+			using (SolidBrush bText = new SolidBrush(c))
+			{
+				e.Graphics.DrawString(Text, fText, bText, 27, 10);
+				RectangleF rNote = new RectangleF();
+				rNote.X = 33;
+				rNote.Y = 36;
+				rNote.Width = r.Width - rNote.X - 5;
+				rNote.Height = r.Height - rNote.Y - 5;
+				e.Graphics.DrawString(Note, fNote, bText, rNote);
+			}
 		}
 	}
 }

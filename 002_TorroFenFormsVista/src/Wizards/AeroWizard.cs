@@ -245,22 +245,24 @@ namespace TorroFen.Forms.Vista.Wizards {
             gr.DrawImage(back, this.BackImageRectangle);
 
             //Paint the icon
-            gr.DrawIcon(new Icon(Icon, 16, 16), new Rectangle(back.Width + 16 - 9, head.Height / 2 - 8, 16, 16));
+            using (Icon icon = new Icon(Icon, 16, 16))
+                gr.DrawIcon(icon, new Rectangle(back.Width + 16 - 9, head.Height / 2 - 8, 16, 16));
             
             //Get the text rectangle
             Rectangle textRect = new Rectangle(back.Width + 7 + 16 + 7, 0, head.Width - back.Width - 7 - 16 - 7 - 10, head.Height);
             
             //Text painting
             if (!this.DesignMode && VistaEffects.IsGlassEnabled) {
-                Font f = new Font("Segoe UI", 9, FontStyle.Regular);
-                VistaEffects.DrawGlowingText(gr, this.Text, f, textRect, SystemColors.ActiveCaptionText, TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter);
+                using (Font f = new Font("Segoe UI", 9, FontStyle.Regular))
+                    VistaEffects.DrawGlowingText(gr, this.Text, f, textRect, SystemColors.ActiveCaptionText, TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter);
             } else {
                 //Prepare it
-                StringFormat sf = new StringFormat();
-                sf.LineAlignment = StringAlignment.Center;
+                using (StringFormat sf = new StringFormat()) {
+                    sf.LineAlignment = StringAlignment.Center;
 
-                //Text painting
-                gr.DrawString(Text, this.Font, Brushes.Black, textRect, sf);
+                    //Text painting
+                    gr.DrawString(Text, this.Font, Brushes.Black, textRect, sf);
+                }
             }
             
             //Draw the dark lines

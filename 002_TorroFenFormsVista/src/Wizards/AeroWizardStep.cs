@@ -102,10 +102,12 @@ namespace TorroFen.Forms.Vista.Wizards {
         private void AeroWizardStep_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
             // The title box starts at y 19 and is 38 pixels shorter than the client area. With the
             // 300 pixel default height that gives 19..281.
-            e.Graphics.DrawString(this.Title
-                , new Font(VistaEffects.RunningOnVista ? "Segoe UI" : "Tahoma", 12)
-                , new SolidBrush(Color.FromArgb(0x00, 0x33, 0x99))
-                , new RectangleF(0, 19, this.ClientSize.Width, this.ClientSize.Height - 38));
+            using (Font font = new Font(VistaEffects.RunningOnVista ? "Segoe UI" : "Tahoma", 12))
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(0x00, 0x33, 0x99)))
+                e.Graphics.DrawString(this.Title
+                    , font
+                    , brush
+                    , new RectangleF(0, 19, this.ClientSize.Width, this.ClientSize.Height - 38));
         }
     }
 }
