@@ -32,11 +32,15 @@ namespace BasicPlugins.XMLExport
 
         private void btnExportTimes_Click(object sender, EventArgs e)
         {
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.DefaultExt = "xml";
-            sfd.FileName = "Time Export " + DateTime.Now.ToFileTime().ToString() + ".xml";
-            if (sfd.ShowDialog() != DialogResult.OK)
-                return;
+            string fileName;
+            using (SaveFileDialog sfd = new SaveFileDialog())
+            {
+                sfd.DefaultExt = "xml";
+                sfd.FileName = "Time Export " + DateTime.Now.ToFileTime().ToString() + ".xml";
+                if (sfd.ShowDialog() != DialogResult.OK)
+                    return;
+                fileName = sfd.FileName;
+            }
 
             // The selection is read when the dialog closes, so it reflects the list at that
             // moment; an empty list yields an empty Times root.
@@ -69,13 +73,13 @@ namespace BasicPlugins.XMLExport
             // The root is attached only after all rows are read, so a failed lookup leaves nothing
             // half-built on disk.
             doc.AppendChild(root);
-            doc.Save(sfd.FileName);
+            doc.Save(fileName);
 
             try
             {
                 // Opening the file depends on a registered handler for .xml; any failure is
                 // swallowed because the file is already saved.
-                Process.Start(sfd.FileName);
+                Process.Start(fileName);
             }
             catch { }
         }
@@ -120,6 +124,13 @@ namespace BasicPlugins.XMLExport
 
             // TIMES
             Engine.Instance.UI.AddObject("Times.Plugins", btnExportTimes);
+        }
+
+        public override void Disable()
+        {
+            base.Disable();
+
+            Engine.Instance.UI.RemoveObject("Times.Plugins", btnExportTimes);
         }
     }
 }
