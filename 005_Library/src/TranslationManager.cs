@@ -196,8 +196,9 @@ namespace Library
         {
             // Writes only to the active table. A later SetCultureInfo clears these entries.
             // Keys are stored in lower case, as ReadChilds stores them.
-            if (dic.ContainsKey(key.ToLower())) return false;
-            dic.Add(key.ToLower(), value);
+            key = key.ToLower();
+            if (dic.ContainsKey(key)) return false;
+            dic.Add(key, value);
             return true;
         }
 
@@ -208,12 +209,13 @@ namespace Library
         /// <param name="value">Übersetzung</param>
         public void Update(string key, string value)
         {
-            if (!dic.ContainsKey(key.ToLower()))
+            key = key.ToLower();
+            if (!dic.ContainsKey(key))
             {
-                dic.Add(key.ToLower(), value);
+                dic.Add(key, value);
                 return;
             }
-            dic[key.ToLower()] = value;
+            dic[key] = value;
         }
 
         /// <summary>
