@@ -19,6 +19,7 @@ namespace Tests
 
     public class InterfacePlugin : ITestPlugin { }
 
+    // Neither can be created: the scan of this assembly below must pass both over.
     public abstract class AbstractPlugin : ITestPlugin { }
 
     public interface IDerivedTestPlugin : ITestPlugin { }
