@@ -32,7 +32,7 @@ namespace Tests
             List<string> messages;
             frmMain form = Open(Env.Password, out messages);
             Assert.True(form.Visible && !form.IsDisposed);
-            Assert.Equal("SQLCE", Env.Get<ComboBox>(form, "comboBox1").Text);
+            Assert.Equal("SQLCE", Env.Get<ComboBox>(form, "inpDatabase").Text);
             Assert.Equal(Env.Connection("Tests"), Env.Get<TextBox>(form, "inpConnectionString").Text);
             Assert.Equal("1.0.4", Env.Get<Label>(form, "lblVersionApp").Text);
             Assert.Empty(messages);
@@ -57,7 +57,7 @@ namespace Tests
         {
             List<string> messages;
             frmMain form = Open(Env.Password, out messages);
-            ComboBox type = Env.Get<ComboBox>(form, "comboBox1");
+            ComboBox type = Env.Get<ComboBox>(form, "inpDatabase");
             TextBox connection = Env.Get<TextBox>(form, "inpConnectionString");
 
             type.SelectedItem = "MSSQL";
@@ -137,12 +137,12 @@ namespace Tests
             }
 
             DoWorkEventArgs work = new DoWorkEventArgs(null);
-            Assert.Equal("Database Update: Database is up-to-date!", Env.Dialogs(() => Env.Call(form, "Worker_DoWork", null, work)).Single());
+            Assert.Equal("Database Update: Database is up-to-date!", Env.Dialogs(() => Env.Call(form, "DoCreate", null, work)).Single());
 
             SetVersion("1.0.3");
-            Env.Dialogs(() => Env.Call(form, "Worker_DoWork", null, work), answer: DialogResult.No);
+            Env.Dialogs(() => Env.Call(form, "DoCreate", null, work), answer: DialogResult.No);
             Assert.Equal("1.0.3", Version());
-            var messages = Env.Dialogs(() => Env.Call(form, "Worker_DoWork", null, work), answer: DialogResult.Yes);
+            var messages = Env.Dialogs(() => Env.Call(form, "DoCreate", null, work), answer: DialogResult.Yes);
             Assert.Equal("Database Update: Database successfull updated to\nVersion: 1.0.4", messages.Last());
             Assert.Equal("1.0.4", Version());
         }
@@ -208,7 +208,7 @@ namespace Tests
                 db.Users.Single(u => u.Username == "Admin").Password = "x";
                 db.SubmitChanges();
             }
-            Assert.StartsWith("Admin-Account: Admin already exist", Env.Dialogs(() => Env.Call(form, "button1_Click", null, EventArgs.Empty)).Single());
+            Assert.StartsWith("Admin-Account: Admin already exist", Env.Dialogs(() => Env.Call(form, "btnCreateAdmin_Click", null, EventArgs.Empty)).Single());
             using (Database db = new Database())
             {
                 Assert.Equal(HashHelper.GetSHA1Hash("Admin"), db.Users.Single(u => u.Username == "Admin").Password);
@@ -216,7 +216,7 @@ namespace Tests
                 db.Delete(db.Users.Single(u => u.Username == "Admin"));
                 db.SubmitChanges();
             }
-            Assert.StartsWith("Admin-Account: Admin created", Env.Dialogs(() => Env.Call(form, "button1_Click", null, EventArgs.Empty)).Single());
+            Assert.StartsWith("Admin-Account: Admin created", Env.Dialogs(() => Env.Call(form, "btnCreateAdmin_Click", null, EventArgs.Empty)).Single());
             using (Database db = new Database())
             {
                 User admin = db.Users.Single(u => u.Username == "Admin");

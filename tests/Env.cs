@@ -110,7 +110,7 @@ namespace Tests
         {
             File.Delete(Path.Combine(Dir, name + ".sdf"));
             frmMain form = Manager(Connection(name));
-            Dialogs(() => Call(form, "Worker_DoWork", null, new DoWorkEventArgs(null)));
+            Dialogs(() => Call(form, "DoCreate", null, new DoWorkEventArgs(null)));
             new Database(Engine.Instance.Settings).Dispose();
             Engine.Instance.CacheSystemSettings();
             return form;

@@ -32,13 +32,13 @@ namespace DatabaseManager
       this.linkHelp = new System.Windows.Forms.LinkLabel();
       this.inpConnectionString = new System.Windows.Forms.TextBox();
       this.label2 = new System.Windows.Forms.Label();
-      this.comboBox1 = new System.Windows.Forms.ComboBox();
+      this.inpDatabase = new System.Windows.Forms.ComboBox();
       this.label1 = new System.Windows.Forms.Label();
       this.btnCreateDatabase = new System.Windows.Forms.Button();
       this.groupBox3 = new System.Windows.Forms.GroupBox();
       this.inpDMPassword = new System.Windows.Forms.TextBox();
       this.btnSave = new System.Windows.Forms.Button();
-      this.button1 = new System.Windows.Forms.Button();
+      this.btnCreateAdmin = new System.Windows.Forms.Button();
       this.tabControl1 = new System.Windows.Forms.TabControl();
       this.tabPage1 = new System.Windows.Forms.TabPage();
       this.lblVersionApp = new System.Windows.Forms.Label();
@@ -68,7 +68,7 @@ namespace DatabaseManager
       this.groupBox1.Controls.Add(this.linkHelp);
       this.groupBox1.Controls.Add(this.inpConnectionString);
       this.groupBox1.Controls.Add(this.label2);
-      this.groupBox1.Controls.Add(this.comboBox1);
+      this.groupBox1.Controls.Add(this.inpDatabase);
       this.groupBox1.Controls.Add(this.label1);
       this.groupBox1.Location = new System.Drawing.Point(6, 6);
       this.groupBox1.Name = "groupBox1";
@@ -105,15 +105,15 @@ namespace DatabaseManager
       this.label2.TabIndex = 2;
       this.label2.Text = "ConnectionString:";
       // 
-      // comboBox1
+      // inpDatabase
       // 
-      this.comboBox1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-      this.comboBox1.FormattingEnabled = true;
-      this.comboBox1.Location = new System.Drawing.Point(10, 41);
-      this.comboBox1.Name = "comboBox1";
-      this.comboBox1.Size = new System.Drawing.Size(377, 21);
-      this.comboBox1.TabIndex = 1;
-      this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+      this.inpDatabase.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+      this.inpDatabase.FormattingEnabled = true;
+      this.inpDatabase.Location = new System.Drawing.Point(10, 41);
+      this.inpDatabase.Name = "inpDatabase";
+      this.inpDatabase.Size = new System.Drawing.Size(377, 21);
+      this.inpDatabase.TabIndex = 1;
+      this.inpDatabase.SelectedIndexChanged += new System.EventHandler(this.inpDatabase_SelectedIndexChanged);
       // 
       // label1
       // 
@@ -161,15 +161,15 @@ namespace DatabaseManager
       this.btnSave.UseVisualStyleBackColor = true;
       this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
       // 
-      // button1
+      // btnCreateAdmin
       // 
-      this.button1.Location = new System.Drawing.Point(107, 141);
-      this.button1.Name = "button1";
-      this.button1.Size = new System.Drawing.Size(183, 33);
-      this.button1.TabIndex = 4;
-      this.button1.Text = "Create Admin-Account";
-      this.button1.UseVisualStyleBackColor = true;
-      this.button1.Click += new System.EventHandler(this.button1_Click);
+      this.btnCreateAdmin.Location = new System.Drawing.Point(107, 141);
+      this.btnCreateAdmin.Name = "btnCreateAdmin";
+      this.btnCreateAdmin.Size = new System.Drawing.Size(183, 33);
+      this.btnCreateAdmin.TabIndex = 4;
+      this.btnCreateAdmin.Text = "Create Admin-Account";
+      this.btnCreateAdmin.UseVisualStyleBackColor = true;
+      this.btnCreateAdmin.Click += new System.EventHandler(this.btnCreateAdmin_Click);
       // 
       // tabControl1
       // 
@@ -260,7 +260,7 @@ namespace DatabaseManager
       // tabPage3
       // 
       this.tabPage3.Controls.Add(this.btnRights);
-      this.tabPage3.Controls.Add(this.button1);
+      this.tabPage3.Controls.Add(this.btnCreateAdmin);
       this.tabPage3.Controls.Add(this.btnSystemSettings);
       this.tabPage3.Location = new System.Drawing.Point(4, 22);
       this.tabPage3.Name = "tabPage3";
@@ -362,12 +362,12 @@ namespace DatabaseManager
     private System.Windows.Forms.GroupBox groupBox1;
     private System.Windows.Forms.TextBox inpConnectionString;
     private System.Windows.Forms.Label label2;
-    private System.Windows.Forms.ComboBox comboBox1;
+    private System.Windows.Forms.ComboBox inpDatabase;
     private System.Windows.Forms.Label label1;
     private System.Windows.Forms.GroupBox groupBox3;
     private System.Windows.Forms.TextBox inpDMPassword;
     private System.Windows.Forms.Button btnSave;
-    private System.Windows.Forms.Button button1;
+    private System.Windows.Forms.Button btnCreateAdmin;
     private System.Windows.Forms.TabControl tabControl1;
     private System.Windows.Forms.TabPage tabPage1;
     private System.Windows.Forms.TabPage tabPage2;

@@ -38,8 +38,8 @@ namespace DatabaseManager
         else
         {
           foreach(String _db in Enum.GetNames(typeof(EngineSettingsDatabase)))
-            comboBox1.Items.Add(_db);
-          comboBox1.Text = Engine.Instance.Settings.Database.ToString();
+            inpDatabase.Items.Add(_db);
+          inpDatabase.Text = Engine.Instance.Settings.Database.ToString();
 
           this.inpConnectionString.DataBindings.Add("Text", Engine.Instance.Settings, "ConnectionString");
           this.inpDMPassword.DataBindings.Add("Text", Engine.Instance.Settings, "Password");
@@ -56,9 +56,9 @@ namespace DatabaseManager
       Engine.Instance.Close();
     }
 
-    private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+    private void inpDatabase_SelectedIndexChanged(object sender, EventArgs e)
     {
-      if((EngineSettingsDatabase)Enum.Parse(typeof(EngineSettingsDatabase), comboBox1.Text) == EngineSettingsDatabase.SQLCE)
+      if((EngineSettingsDatabase)Enum.Parse(typeof(EngineSettingsDatabase), inpDatabase.Text) == EngineSettingsDatabase.SQLCE)
       {
         if(Engine.Instance.Settings.Database != EngineSettingsDatabase.SQLCE)
         {
@@ -68,7 +68,7 @@ namespace DatabaseManager
 
         Engine.Instance.Settings.Database = EngineSettingsDatabase.SQLCE;
       }
-      if((EngineSettingsDatabase)Enum.Parse(typeof(EngineSettingsDatabase), comboBox1.Text) == EngineSettingsDatabase.MSSQL)
+      if((EngineSettingsDatabase)Enum.Parse(typeof(EngineSettingsDatabase), inpDatabase.Text) == EngineSettingsDatabase.MSSQL)
       {
         if(Engine.Instance.Settings.Database != EngineSettingsDatabase.MSSQL)
         {
@@ -106,7 +106,7 @@ namespace DatabaseManager
       this.Close();
     }
 
-    private void button1_Click(object sender, EventArgs e)
+    private void btnCreateAdmin_Click(object sender, EventArgs e)
     {
       using(Database database = new Database(Engine.Instance.Settings))
       {
@@ -146,11 +146,11 @@ namespace DatabaseManager
       proForm = new ProgressForm("Database backup");
       proForm.WorkerArguments = folderBrowserDialog1.SelectedPath;
       proForm.Worker.DoWork += new DoWorkEventHandler(this.DoBackup);
-      proForm.Worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.Worker_RunWorkerCompleted);
+      proForm.Worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.DoBackup_Completed);
       proForm.ShowDialog();
     }
 
-    private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+    private void DoBackup_Completed(object sender, RunWorkerCompletedEventArgs e)
     {
       if((bool)e.Result)
         MessageBox.Show("Backup successfull created!", "Database backup");
@@ -201,7 +201,7 @@ namespace DatabaseManager
     private void btnCreateDatabase_Click(object sender, EventArgs e)
     {
       proForm = new ProgressForm("Create or Update Database");
-      proForm.Worker.DoWork += new DoWorkEventHandler(Worker_DoWork);
+      proForm.Worker.DoWork += new DoWorkEventHandler(DoCreate);
       proForm.Worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(CompleteCreate);
       proForm.ShowDialog();
     }
@@ -211,7 +211,7 @@ namespace DatabaseManager
       GetVersions();
     }
 
-    private void Worker_DoWork(object sender, DoWorkEventArgs e)
+    private void DoCreate(object sender, DoWorkEventArgs e)
     {
       using(Database database = new Database(Engine.Instance.Settings))
       {
