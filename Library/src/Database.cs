@@ -609,7 +609,7 @@ namespace Library
                     {
                         Delete(userTask);
                     }
-                    foreach (Time userTime in Times.Where(usertas => usertas.UserID == user.ID))
+                    foreach (Time userTime in Times.Where(userti => userti.UserID == user.ID))
                     {
                         Delete(userTime);
                     }

@@ -79,9 +79,9 @@ namespace Library
 			
 			if(s.Contains("{Project.Number.Current}")) {
 				using(Database db = new Database()) {
-					SystemSetting snc = Engine.Instance.GetSystemSetting("Project.Number.Current",db);
-					s = s.Replace("{Project.Number.Current}",snc.GetValue<int>().ToString());
-					snc.SetValue(snc.GetValue<int>() + 1);
+					SystemSetting pnc = Engine.Instance.GetSystemSetting("Project.Number.Current",db);
+					s = s.Replace("{Project.Number.Current}",pnc.GetValue<int>().ToString());
+					pnc.SetValue(pnc.GetValue<int>() + 1);
 					db.SubmitChanges();
 				}
 			}

@@ -78,9 +78,9 @@ namespace Library.Definitions
 			return this;
 		}
 
-		public SystemSetting SetValue(CultureInfo str)
+		public SystemSetting SetValue(CultureInfo culture)
 		{
-			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Value = System.Text.Encoding.UTF8.GetBytes(culture.ToString());
 			this.Type = "CultureInfo";
 			return this;
 		}
@@ -112,7 +112,7 @@ namespace Library.Definitions
 			// settings written by the Image overload.
 			filename = Path.Combine(path,filename + "." + this.Attribute);
 			var fs = new System.IO.FileStream(filename,System.IO.FileMode.Create,System.IO.FileAccess.Write);
-			fs.Write(this.Value.ToArray(),0,this.Value.Length);
+			fs.Write(this.Value,0,this.Value.Length);
 			fs.Close();
 			return filename;
 		}
@@ -127,22 +127,22 @@ namespace Library.Definitions
 			
 			switch(this.Type) {
                 case "Boolean":
-                	obj = Convert.ToBoolean(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+                	obj = Convert.ToBoolean(System.Text.Encoding.UTF8.GetString(this.Value));
                 	break;
                 case "Integer":
-                	obj = Convert.ToInt32(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+                	obj = Convert.ToInt32(System.Text.Encoding.UTF8.GetString(this.Value));
                 	break;
                 case "Decimal":
-                	obj = Convert.ToDecimal(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+                	obj = Convert.ToDecimal(System.Text.Encoding.UTF8.GetString(this.Value));
                 	break;
                 case "String":
-                	obj = System.Text.Encoding.UTF8.GetString(this.Value.ToArray());
+                	obj = System.Text.Encoding.UTF8.GetString(this.Value);
                 	break;
                 case "CultureInfo":
-                	obj = CultureInfo.GetCultureInfo(System.Text.Encoding.UTF8.GetString(this.Value.ToArray()));
+                	obj = CultureInfo.GetCultureInfo(System.Text.Encoding.UTF8.GetString(this.Value));
                 	break;
                 case "Color":
-                	obj = Color.FromArgb(Convert.ToInt32(System.Text.Encoding.UTF8.GetString(this.Value.ToArray())));
+                	obj = Color.FromArgb(Convert.ToInt32(System.Text.Encoding.UTF8.GetString(this.Value)));
                 	break;
                 case "Image":
                 	// The stream is left open because Image.FromStream needs it for as long as the

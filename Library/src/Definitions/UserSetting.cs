@@ -66,30 +66,30 @@ namespace Library.Definitions
 			return this;
 		}
 
-		public UserSetting SetValue(bool str)
+		public UserSetting SetValue(bool status)
 		{
-			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Value = System.Text.Encoding.UTF8.GetBytes(status.ToString());
 			this.Type = "Boolean";
 			return this;
 		}
 
-		public UserSetting SetValue(int str)
+		public UserSetting SetValue(int number)
 		{
-			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Value = System.Text.Encoding.UTF8.GetBytes(number.ToString());
 			this.Type = "Integer";
 			return this;
 		}
 
-		public UserSetting SetValue(DateTime str)
+		public UserSetting SetValue(DateTime date)
 		{
-			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString("o", CultureInfo.InvariantCulture));
+			this.Value = System.Text.Encoding.UTF8.GetBytes(date.ToString("o", CultureInfo.InvariantCulture));
 			this.Type = "DateTime";
 			return this;
 		}
 
-		public UserSetting SetValue(Guid str)
+		public UserSetting SetValue(Guid id)
 		{
-			this.Value = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+			this.Value = System.Text.Encoding.UTF8.GetBytes(id.ToString());
 			this.Type = "Guid";
 			return this;
 		}
