@@ -14,8 +14,7 @@ namespace Library.Helper
             {
                 byte[] encData_byte = new byte[data.Length];
                 encData_byte = System.Text.Encoding.UTF8.GetBytes(data);
-                string encodedData = Convert.ToBase64String(encData_byte);
-                return encodedData;
+                return Convert.ToBase64String(encData_byte);
             }
             catch (Exception ex)
             {
@@ -36,8 +35,7 @@ namespace Library.Helper
                 int charCount = utf8Decode.GetCharCount(todecode_byte, 0, todecode_byte.Length);
                 char[] decoded_char = new char[charCount];
                 utf8Decode.GetChars(todecode_byte, 0, todecode_byte.Length, decoded_char, 0);
-                string result = new String(decoded_char);
-                return result;
+                return new String(decoded_char);
             }
             catch (Exception ex)
             {

@@ -90,7 +90,7 @@ namespace zalreRex.ComponentLibrary.Net {
                     do {
                         // Copies in 2048 byte chunks; the last pass reads zero bytes and writes
                         // nothing, which ends the loop.
-                        _retVal = streamData.Read(_buffer, 0, 2048);
+                        _retVal = streamData.Read(_buffer, 0, _buffer.Length);
                         requestStream.Write(_buffer, 0, _retVal);
 
                     } while (_retVal > 0);

@@ -15,12 +15,10 @@ namespace zalreRex.ComponentLibrary.Security {
 
             System.Security.Cryptography.RSA _rsa = System.Security.Cryptography.RSA.Create();
 
-            string[] _return = new string[] {
+            return new string[] {
                         _rsa.ToXmlString(true), // Private Key
 				        _rsa.ToXmlString(false) // Public Key
 			        };
-
-            return _return;
         }
 
         public static string EncryptString(string inputString, string xmlPublicKey) {
